@@ -223,7 +223,7 @@ public class PlayerScript : MonoBehaviour
     {
         teleportTimer += Time.deltaTime;
         if (teleportTimer > teleportCooldown) {teleportIndicatorRenderer.color = new Color(0, 0, 0, 0);}
-        else {teleportIndicatorRenderer.color = new Color(1, 1, 1, 1);}
+        else if (SettingsScript.teleportLocator) {teleportIndicatorRenderer.color = new Color(1, 1, 1, 1);}
 
         // Teleports along the movement direction, so with no movement input the player does not
         // move but the cooldown is still spent.

@@ -5,9 +5,12 @@ public class ScoreScript : MonoBehaviour
 {
     public static int gameScore;
     Scene scene;
+    private static ScoreScript instance;
     void Awake()
     {
         // Survives scene loads so the score can be shown on the end menu.
+        if (instance != null) Destroy(instance.gameObject);
+        instance = this;
         DontDestroyOnLoad(this.gameObject);
     }
     void Start()

@@ -8,12 +8,15 @@ public class SettingsScript : MonoBehaviour
     public static float gameTimer;
     public static bool playingOnPhone;
     [SerializeField] private bool amIPlayingOnPhone;
+    private static SettingsScript instance;
     /// <summary>
     /// Defaults are applied on every Awake; each menu visit that creates this object turns all
     /// options back on.
     /// </summary>
     void Awake()
     {
+        if (instance != null) Destroy(instance.gameObject);
+        instance = this;
         DontDestroyOnLoad(this.gameObject);
         easyMode = true;
         teleportLocator = true;

@@ -45,6 +45,9 @@ public class GameTests
         Assert.EndsWith("locator=True easy=True assist=True phone=False", Run("wait 30"));
         Run("click StartButton", "wait 60");
         Assert.Equal(1f, SettingsScript.gameTimer, 3);
+        Die();
+        Run("click RetryButton", "click StartButton", "wait 60");
+        Assert.Equal(1f, SettingsScript.gameTimer, 3);
     }
 
     [Fact]

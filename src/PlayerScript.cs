@@ -16,8 +16,8 @@ public class PlayerScript : MonoBehaviour
     [SerializeField] private Joystick joystick;
     [SerializeField] private float moveSpeed;
     private Vector2 moveDirection;
-    public Vector3 proposedPosition = new Vector3 (0, 0, 0);
-    private Vector3 smoothInputVelocity = new Vector3(0, 0, 0);
+    public Vector3 proposedPosition = Vector3.zero;
+    private Vector3 smoothInputVelocity = Vector3.zero;
     [SerializeField] private float moveIntegration;
     [SerializeField] private float teleportDistance;
     [SerializeField] private float teleportCooldown;
@@ -124,7 +124,7 @@ public class PlayerScript : MonoBehaviour
         if (Gamepad.all.Count == 0 ) 
         {
             moveDirection = new Vector2(joystick.Horizontal, joystick.Vertical);
-            if (moveDirection != new Vector2(0,0))
+            if (moveDirection != Vector2.zero)
             {
                 proposedPosition = Vector3.SmoothDamp(proposedPosition, moveDirection, ref smoothInputVelocity, moveIntegration);
                 transform.position += proposedPosition * (Time.deltaTime * moveSpeed);
@@ -223,7 +223,7 @@ public class PlayerScript : MonoBehaviour
     {
         teleportTimer += Time.deltaTime;
         if (teleportTimer > teleportCooldown) {teleportIndicatorRenderer.color = new Color(0, 0, 0, 0);}
-        else if (SettingsScript.teleportLocator) {teleportIndicatorRenderer.color = new Color(1, 1, 1, 1);}
+        else if (SettingsScript.teleportLocator) {teleportIndicatorRenderer.color = Color.white;}
 
         // Teleports along the movement direction, so with no movement input the player does not
         // move but the cooldown is still spent.
